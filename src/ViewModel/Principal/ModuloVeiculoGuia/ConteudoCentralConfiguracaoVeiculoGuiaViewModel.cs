@@ -5,15 +5,8 @@ using System.Threading.Tasks;
 
 using PropertyChanged;
 
-using Solribex.Maquina.Controladores.Domain.Principal.Mensagens;
-using Solribex.Maquina.Controladores.Guide.Core.Mensagens;
 using Solribex.Maquina.Controladores.Guide.Core.ViewModel.Configuracao;
 using Solribex.Maquina.Controladores.Guide.Core.ViewModel.Informacao;
-using Solribex.Maquina.Controladores.Mensagens.Passo;
-using Solribex.Maquina.Controladores.ModeloAplicacao.Passo;
-using Solribex.Maquina.Embarcado.Componentes.Mensagens.Comum;
-using Solribex.Maquina.Embarcado.Componentes.Script;
-using Solribex.Maquina.Embarcado.Componentes.Sensor;
 using Solribex.Presentation.View;
 using Solribex.Presentation.View.Components.Seletor;
 using Solribex.Presentation.View.UseCase;

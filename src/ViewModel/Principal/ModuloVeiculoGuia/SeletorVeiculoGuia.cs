@@ -18,7 +18,6 @@ using Solribex.Maquina.Controladores.Guide.Core.ViewModel.Informacao;
 using Solribex.Maquina.Controladores.Guide.Core.ViewModel.PopUp.AlarmesPopUp;
 using Solribex.Maquina.Controladores.Guide.Core.ViewModel.PopUp.ListaDeLinhasPopUp;
 using Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo;
-using Solribex.Maquina.Controladores.ModeloApresentacao.Controladores.Graficos;
 using Solribex.Maquina.Controladores.Mensagens;
 using Solribex.Maquina.Controladores.Mensagens.Controladores.Eventos;
 using Solribex.Maquina.Controladores.Mensagens.DispositivosTrabalhandoPorAplicacao;
@@ -27,15 +26,14 @@ using Solribex.Maquina.Embarcado.Componentes.Mensagens.ModuloBasico.SensoresPosi
 using Solribex.Maquina.Embarcado.Componentes.Mensagens.ModuloSimulado;
 using Solribex.Maquina.Embarcado.Componentes.Mensagens.ModuloSimulado.ModuloBasico;
 using Solribex.Maquina.Mensagens.ModuloControlador.DispositivosControlando.Dados;
-using Solribex.Aplicacao.Login.Apresentacao.Configuracoes.GerenciamentoEstrutura.ListarEstruturaGerenciamento;
 using Solribex.Maquina.Cadastro.DominioCapacidade.Mensagens.ModuloBase.DispositivosAplicativo;
 using Solribex.Maquina.Cadastro.DominioCapacidade.Mensagens.ModuloVeiculo.Aplicativos;
 using Solribex.Maquina.Cadastro.DominioCapacidade.Mensagens.ModuloVeiculo.DispositivoAplicativos;
 using Solribex.Maquina.Controladores.ModeloAplicacao.Veiculo;
 using Solribex.Mathematics.Model;
-using Solribex.Maquina.Cadastro.DominioControlador.Mensagens.ModuloVeiculo.Sensores;
 using Solribex.Maquina.Cadastro.DominioOperacao.Mensagens;
 using Solribex.Maquina.Cadastro.DominioOperacao.Mensagens.ApontamentosAlarmeResumido;
+using Solribex.Maquina.Mensagens.ModuloOperacao.ApontamentosAlarme.Dados;
 using Solribex.Maquina.Mensagens.ModuloCapacidade.DispositivosAplicativo;
 using Solribex.Maquina.Mensagens.ModuloOperacao.SessoesDoDispositivo.Dados;
 using Solribex.Maquina.Mensagens.ModuloOperacao.SessoesDoDispositivo.Eventos;
@@ -60,6 +58,11 @@ namespace Solribex.Maquina.Controladores.Guide.Core.ViewModel.Principal.ModuloVe
     [SuppressMessage("ReSharper", "BaseMethodCallWithDefaultParameter")]
     public class SeletorVeiculoGuia : VeiculoGuia, ISeletorModeloApresentacaoVeiculo
     {
+        /// <summary>
+        /// How long a realign menu stays open before its timer closes it.
+        /// </summary>
+        private const int TempoMenuRealinhamentoMs = 3000;
+
         private readonly Factory<PresenterBase<PaginaListaDeLinhasABPopUpViewModel, Void, Void>>
             fabricaPaginaListaDeLinhasABPopUp;
 
@@ -287,6 +290,8 @@ namespace Solribex.Maquina.Controladores.Guide.Core.ViewModel.Principal.ModuloVe
             ModeloAplicacaoControladorVeiculoGuia.PontoBCriado -= EventPontoBCriado;
 
             ModeloAplicacaoControladorVeiculoGuia.PontoBCriado += EventPontoBCriado;
+
+            MonitorDispositivos.ApontamentoAlarmeRecebido += EventoApontamentoAlarmeGps;
         }
 
         #region Propriedades
@@ -985,6 +990,9 @@ namespace Solribex.Maquina.Controladores.Guide.Core.ViewModel.Principal.ModuloVe
             // MenuRealinhamentoBordadura is bound to the view.
             ContextSwitcher.SwitchTo(SynchronizationContext);
             navegacaoGuia.MenuRealinhamentoBordadura = true;
+            navegacaoGuia.TimerRealinhar?.Dispose();
+            navegacaoGuia.TimerRealinhar = new Timer(navegacaoGuia.TimerBordadura_Callback, null,
+                TempoMenuRealinhamentoMs, Timeout.Infinite);
             return Task.CompletedTask;
         }
 
@@ -1021,6 +1029,9 @@ namespace Solribex.Maquina.Controladores.Guide.Core.ViewModel.Principal.ModuloVe
             // which the view observes.
             ContextSwitcher.SwitchTo(SynchronizationContext);
             navegacaoGuia.MenuRealinhamento = true;
+            navegacaoGuia.TimerRealinhar?.Dispose();
+            navegacaoGuia.TimerRealinhar = new Timer(navegacaoGuia.Timer_Callback, null,
+                TempoMenuRealinhamentoMs, Timeout.Infinite);
 
             return Task.CompletedTask;
         }
@@ -1074,6 +1085,34 @@ namespace Solribex.Maquina.Controladores.Guide.Core.ViewModel.Principal.ModuloVe
             {
                 lifecycleLogin.Dispose();
             }
+        }
+
+        private void EventPontoACriado(object sender, EventArgs e)
+        {
+            pontoACriado = true;
+        }
+
+        private void EventPontoBCriado(object sender, EventArgs e)
+        {
+            pontoBCriado = true;
+        }
+
+        /// <summary>
+        /// A GPS alarm opens the GPS alarm pop-up, created on the first one and reused; while it is
+        /// open, further alarms do not open it again.
+        /// </summary>
+        private void EventoApontamentoAlarmeGps(ApontamentoAlarme apontamentoAlarme)
+        {
+            var alarme = (ApontamentoAlarmeVeiculoString)apontamentoAlarme.Identidade.IdentidadeAlarme.Valor;
+            if (alarme is not (ApontamentoAlarmeVeiculoString.TipoDeSinalGps or ApontamentoAlarmeVeiculoString.PerdaDeSinalGps
+                or ApontamentoAlarmeVeiculoString.QuantidadeBaixasDeSatélite))
+                return;
+
+            alarmeGpsPopUp ??= fabricaAlarmeGpsPopUp.Create();
+            if (NavigationController.Paginas.Contains(alarmeGpsPopUp.ModeloApresentacao))
+                return;
+
+            NavigationController.PushAsync(alarmeGpsPopUp);
         }
 
         /// <summary>

@@ -1,0 +1,12 @@
+using Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo;
+using Solribex.Presentation.View.Components.Seletor;
+
+namespace Solribex.Maquina.Controladores.Guide.Core.ViewModel.Principal.ModuloVeiculoNenhum;
+
+/// <summary>
+/// The navigation screen of the no-vehicle mode; with no vehicle there is nothing to show but its owner.
+/// </summary>
+public class ConteudoCentralNavegacaoVeiculoNenhumViewModel(VeiculoNenhum veiculoNenhum) : IModeloApresentacaoConteudoPrincipal
+{
+    public VeiculoNenhum VeiculoNenhum { get; } = veiculoNenhum;
+}

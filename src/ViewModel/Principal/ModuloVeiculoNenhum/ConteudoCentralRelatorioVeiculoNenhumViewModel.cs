@@ -1,0 +1,12 @@
+using Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo;
+using Solribex.Presentation.View.Components.Seletor;
+
+namespace Solribex.Maquina.Controladores.Guide.Core.ViewModel.Principal.ModuloVeiculoNenhum;
+
+/// <summary>
+/// The report screen of the no-vehicle mode; with no vehicle there is nothing to show but its owner.
+/// </summary>
+public class ConteudoCentralRelatorioVeiculoNenhumViewModel(VeiculoNenhum veiculoNenhum) : IModeloApresentacaoConteudoPrincipal
+{
+    public VeiculoNenhum VeiculoNenhum { get; } = veiculoNenhum;
+}
