@@ -26,6 +26,9 @@ internal sealed class Hospedeiro : IDisposable
 
     public Hospedeiro(params string[] portas)
     {
+        // As in the example's console host, no UI context: a page that finishes leaves the stack
+        // before the call that finished it returns.
+        SynchronizationContext.SetSynchronizationContext(null);
         Container = new ImmutableContainerBuilder(new ContainerBuilder[]
         {
             new HostContainerBuilder(),

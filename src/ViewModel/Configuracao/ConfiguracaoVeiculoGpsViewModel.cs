@@ -292,16 +292,16 @@ public class ConfiguracaoVeiculoGpsViewModel : ModeloApresentacaoBase<Void, Void
             return;
         
         // The first send passes false and uses the values saved before this edit, so it targets
-        // the port that is currently open. Baudrate.Value and TipoAntena.Value throw if either is
-        // still null in storage.
+        // the port that is currently open. A baud rate or sensor type still null in storage falls
+        // back to the value the screen shows.
         var avisoSimulador = await Bus
             .Send(new AlterarSensorPosicaoPrecisoSerial(
                 ModeloAplicacaoControladorVeiculo.SessaoDoDispositivo.Identidade.IdentidadeDispositivo,
                 false,
                 DispositivoAplicativo.Parametros.Porta,
-                DispositivoAplicativo.Parametros.Baudrate.Value,
+                DispositivoAplicativo.Parametros.Baudrate ?? BaundrateSelecionado,
                 true,
-                DispositivoAplicativo.Parametros.TipoAntena.Value)).WithSync();
+                DispositivoAplicativo.Parametros.TipoAntena ?? TipoAntenaSelecionado)).WithSync();
 
         // A failure to stop the old port is only shown to the operator. The new settings are still
         // saved and the restart still goes on.
