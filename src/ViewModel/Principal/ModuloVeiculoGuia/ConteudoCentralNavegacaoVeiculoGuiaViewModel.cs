@@ -475,7 +475,7 @@ namespace Solribex.Maquina.Controladores.Guide.Core.ViewModel.Principal.ModuloVe
             if (sender is not ModeloAplicacaoControladorVeiculoGuia modeloAplicacao)
                 return;
 
-            RendimentoVeiculoGuia = modeloAplicacao.Sensores.AreaTrabalhada.ToString();
+            RendimentoVeiculoGuia = modeloAplicacao.Sensores.Rendimento.ToString();
         }
         
         /// <summary>
