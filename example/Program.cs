@@ -42,6 +42,5 @@ else
 }
 
 Console.WriteLine($"Tela: {tela.GetType().Name}, conteúdo {tela.EnumTiposDeTelas} ({tela.ConteudoAtual.GetType().Name})");
-var mensagens = container.GetRequiredService<MessageDialog>().Mensagens;
-Console.WriteLine($"Mensagens dos diálogos: {mensagens.Count}");
-foreach (var mensagem in mensagens) Console.WriteLine($"  {mensagem}");
+// The dialogs print each message as they get it; this counts them.
+Console.WriteLine($"Mensagens dos diálogos: {container.GetRequiredService<MessageDialog>().Mensagens.Count}");
