@@ -140,10 +140,7 @@ public class ConteudosTests
         repositorio.AdicionarTelemetrias(Hospedeiro.Dispositivo, Trabalho.Identidade, new TelemetriaPontualResumida(quando, onde));
         var relatorio = Conteudo<ConteudoCentralRelatorioVeiculoGuiaViewModel>(hospedeiro.IniciarGuia());
 
-        var respostas = await Task.WhenAll(relatorio.ObterTelemetriasContinuas(),
-            relatorio.ObterTelemetriasContinuasResumidas(), relatorio.ObterTelemetriasIntermitentes(),
-            relatorio.ObterTelemetriasIntermitentesResumidas(), relatorio.ObterTelemetriasPontuais(),
-            relatorio.ObterTelemetriasPontuaisResumidas());
+        var respostas = await ObterTodas(relatorio);
         Assert.Equal([false, false, false, false, false, false], respostas);
 
         var secoes = Assert.Single(Assert.Single(relatorio.TelemetriasContinuas).Itens).Secoes;
@@ -164,10 +161,7 @@ public class ConteudosTests
         hospedeiro.Obter<RepositorioOperacao>().AdicionarTrabalho(Hospedeiro.Dispositivo, Trabalho);
         var relatorio = Conteudo<ConteudoCentralRelatorioVeiculoGuiaViewModel>(hospedeiro.IniciarGuia());
 
-        var respostas = await Task.WhenAll(relatorio.ObterTelemetriasContinuas(),
-            relatorio.ObterTelemetriasContinuasResumidas(), relatorio.ObterTelemetriasIntermitentes(),
-            relatorio.ObterTelemetriasIntermitentesResumidas(), relatorio.ObterTelemetriasPontuais(),
-            relatorio.ObterTelemetriasPontuaisResumidas());
+        var respostas = await ObterTodas(relatorio);
         Assert.Equal([true, true, true, true, true, true], respostas);
         Assert.Empty(relatorio.TelemetriasContinuas);
     }
@@ -233,6 +227,11 @@ public class ConteudosTests
         var alarme = Assert.Single(operacao.Alarmes);
         Assert.Equal(("DesvioTrajetoria", new Position2D(1, 2)), (alarme.Identidade, alarme.Posicao));
     }
+
+    private static Task<bool[]> ObterTodas(ConteudoCentralRelatorioVeiculoGuiaViewModel relatorio) =>
+        Task.WhenAll(relatorio.ObterTelemetriasContinuas(), relatorio.ObterTelemetriasContinuasResumidas(),
+            relatorio.ObterTelemetriasIntermitentes(), relatorio.ObterTelemetriasIntermitentesResumidas(),
+            relatorio.ObterTelemetriasPontuais(), relatorio.ObterTelemetriasPontuaisResumidas());
 
     private static Position2D Arredondar(Position2D p) => new(Math.Round(p.X, 6), Math.Round(p.Y, 6));
 }

@@ -73,7 +73,7 @@ public class MonitorDispositivos
             foreach (ColecaoApontamentoAlarme colecao in e.NewItems ?? Array.Empty<object>())
             {
                 colecao.Alarmes.CollectionChanged += AvisarAlarmes;
-                AvisarAlarmes(colecao.Alarmes, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, colecao.Alarmes.ToList()));
+                foreach (var alarme in colecao.Alarmes) ApontamentoAlarmeRecebido?.Invoke(alarme);
             }
         };
     }
