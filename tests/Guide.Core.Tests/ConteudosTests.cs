@@ -193,12 +193,18 @@ public class ConteudosTests
     }
 
     [Fact]
-    public async Task GpsAlarmOpensTheAlarmPopUpOnceAndItsCommandClosesIt()
+    public async Task GpsAlarmOpensThePopUpOnlyWhileTheScreenRunsAndItsCommandClosesIt()
     {
         using var hospedeiro = new Hospedeiro();
-        var seletor = hospedeiro.IniciarGuia();
         var alarmes = new ColecaoApontamentoAlarme([Alarme(1)]);
         hospedeiro.Obter<MonitorDispositivos>().ColecaoDeColecaoApontamentoAlarme.Add(alarmes);
+        // Built but not running, as when the no-vehicle screen's GPS info page builds it.
+        hospedeiro.Obter<SeletorVeiculoGuia>();
+        alarmes.Alarmes.Add(Alarme(6));
+        Assert.Empty(hospedeiro.Navegacao.Paginas);
+
+        var seletor = hospedeiro.IniciarGuia();
+        alarmes.Alarmes.Add(Alarme(1));
         Assert.Same(seletor, hospedeiro.Navegacao.Topo);
 
         alarmes.Alarmes.Add(Alarme(6));

@@ -9,8 +9,10 @@ using Solribex.Maquina.Controladores.Mensagens.Controladores.Eventos;
 using Solribex.Maquina.Controladores.Mensagens.DispositivosTrabalhandoPorAplicacao;
 using Solribex.Maquina.Controladores.Mensagens.Veiculo.Eventos;
 using Solribex.Maquina.Controladores.ModeloAplicacao.Veiculo;
+using Solribex.Maquina.Mensagens.ModuloOperacao.SessoesDeTrabalho.Dados;
 using Solribex.Maquina.Mensagens.ModuloOperacao.SessoesDoDispositivo.Eventos;
 using Solribex.Maquina.Mensagens.ModuloTrabalho.Trabalhos.Dados;
+using Solribex.Mathematics.Model.Dimensions.Length;
 using Solribex.Mathematics.Model.Geographic;
 using Solribex.Presentation.View;
 
@@ -65,9 +67,11 @@ public class GuiaComandosTests
         await hospedeiro.Executar(seletor.BotaoGravarCurvaLivre);
         Assert.Single(hospedeiro.Modelo.LinhasAbGuardadas);
 
+        // Each realign menu is closed by its own timer, though the other menu opens in between.
         await hospedeiro.Executar(seletor.BotaoRealinhar);
-        Assert.True(Navegacao(seletor).MenuRealinhamento);
-        await Hospedeiro.Esperar(() => !Navegacao(seletor).MenuRealinhamento);
+        await hospedeiro.Executar(seletor.BotaoRealinharBordadura);
+        Assert.True(Navegacao(seletor).MenuRealinhamento && Navegacao(seletor).MenuRealinhamentoBordadura);
+        await Hospedeiro.Esperar(() => !Navegacao(seletor).MenuRealinhamento && !Navegacao(seletor).MenuRealinhamentoBordadura);
 
         await hospedeiro.Executar(seletor.BotaoReajustar);
         Assert.Equal(new Position2D(4, 5), hospedeiro.Modelo.PosicaoAlinhamento);
@@ -136,23 +140,24 @@ public class GuiaComandosTests
         Assert.False(hospedeiro.Modelo.BordaduraVisivel);
         await hospedeiro.Executar(seletor.BotaoMostrarOcultarMargemBordadura);
         Assert.True(hospedeiro.Modelo.MargemBordaduraVisivel);
-
-        await hospedeiro.Executar(seletor.BotaoRealinharBordadura);
-        Assert.True(Navegacao(seletor).MenuRealinhamentoBordadura);
-        await Hospedeiro.Esperar(() => !Navegacao(seletor).MenuRealinhamentoBordadura);
     }
 
     [Fact]
-    public async Task FlagIsMarkedAtThePosition()
+    public async Task FlagIsMarkedAtThePositionAndTheViewsCommandsShowAndToggleIt()
     {
         using var hospedeiro = new Hospedeiro();
         var seletor = hospedeiro.IniciarGuia();
         Posicionar(hospedeiro, 6, 7);
+        // The map view hands in its show and toggle commands.
+        var chamadas = new List<string>();
+        Navegacao(seletor).ComandoExibirBandeira = new SynchronizedCommand(() => chamadas.Add("exibir"));
+        Navegacao(seletor).ComandoOcultarExibirBandeira = new SynchronizedCommand(() => chamadas.Add("alternar"));
 
         await hospedeiro.Executar(seletor.BotaoCriarBandeira);
         await hospedeiro.Executar(seletor.BotaoOcultarExibirBandeira);
 
         Assert.Equal(new Position2D(6, 7), Assert.Single(hospedeiro.Modelo.Bandeiras));
+        Assert.Equal(["exibir", "alternar"], chamadas);
     }
 
     [Fact]
@@ -262,15 +267,16 @@ public class GuiaComandosTests
     }
 
     [Fact]
-    public async Task SessionChangeRestartsTheController()
+    public async Task SessionChangeRestartsTheControllerOnTheNewSections()
     {
         using var hospedeiro = new Hospedeiro();
         hospedeiro.IniciarGuia();
         var anterior = hospedeiro.Modelo.Controlador;
 
-        await hospedeiro.Obter<Bus>().Publish(new SessaoDoDispositivoAlterada(hospedeiro.Sessao));
+        var secao = new SessaoDeTrabalhoSecao(new Metre(4));
+        await hospedeiro.Obter<Bus>().Publish(new SessaoDoDispositivoAlterada(hospedeiro.Sessao with { SessaoDeTrabalho = new([secao]) }));
 
-        Assert.NotNull(hospedeiro.Modelo.Controlador);
         Assert.NotSame(anterior, hospedeiro.Modelo.Controlador);
+        Assert.Same(secao, Assert.Single(hospedeiro.Modelo.Controlador.ConfiguracaoControlador.SessaoDeTrabalho.Secoes));
     }
 }

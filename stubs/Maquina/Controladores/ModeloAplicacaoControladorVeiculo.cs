@@ -1,7 +1,8 @@
 // Stand-ins for the maker's vehicle application models and the controller device behind them. The
 // screen hands them its device session when it runs; InicializarControlador creates the controller
 // and publishes ControladorInicializado; every command changes state a caller can read; Sensores,
-// Indicadores and TiroRetoAngle change when the device (the host, a test) reports them.
+// Indicadores and TiroRetoAngle change when the device (the host, a test) reports them. The guide
+// model follows its device's session: it takes the session a SessaoDoDispositivoAlterada brings.
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
@@ -17,6 +18,7 @@ using Solribex.Maquina.Mensagens.ModuloControlador.Sensores.Dados;
 using Solribex.Maquina.Mensagens.ModuloControlador.TiposControlador.Dados;
 using Solribex.Maquina.Mensagens.ModuloOperacao.SessoesDeTrabalho.Dados;
 using Solribex.Maquina.Mensagens.ModuloOperacao.SessoesDoDispositivo.Dados;
+using Solribex.Maquina.Mensagens.ModuloOperacao.SessoesDoDispositivo.Eventos;
 using Solribex.Maquina.Mensagens.ModuloTrabalho.Trabalhos.Dados;
 using Solribex.Mathematics.Model.Geographic;
 
@@ -177,6 +179,13 @@ public class ModeloAplicacaoControladorVeiculoGuia : ModeloAplicacaoControladorV
         ComandoMostrarEsconderBuffer = new ComandoControlador(_ => MargemBordaduraVisivel = !MargemBordaduraVisivel);
         ComandoImportarLinhas = new ComandoControlador(_ => GuardarLinha($"Importada {PosicaoAtual}"));
         ComandoImportarBordadura = new ComandoControlador(_ => BordaduraImportada = true);
+        // Created before any screen, so this runs before a screen's handler restarts the controller.
+        bus.RegisterEventHandler<SessaoDoDispositivoAlterada>((evento, _) =>
+        {
+            if (Equals(evento.SessaoDoDispositivo.Identidade, SessaoDoDispositivo?.Identidade))
+                SessaoDoDispositivo = evento.SessaoDoDispositivo;
+            return Task.CompletedTask;
+        });
     }
 
     public event EventHandler PontoACriado;

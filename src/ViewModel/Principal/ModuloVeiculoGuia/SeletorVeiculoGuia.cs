@@ -100,6 +100,8 @@ namespace Solribex.Maquina.Controladores.Guide.Core.ViewModel.Principal.ModuloVe
 
         private PresenterBase<AlarmeGpsPopUpViewModel, Void, Void> alarmeGpsPopUp;
 
+        private Timer timerRealinharBordadura;
+
         private IModeloApresentacaoConteudoPrincipal conteudoAtual;
 
         private ICommand exibirTrabalho;
@@ -990,8 +992,8 @@ namespace Solribex.Maquina.Controladores.Guide.Core.ViewModel.Principal.ModuloVe
             // MenuRealinhamentoBordadura is bound to the view.
             ContextSwitcher.SwitchTo(SynchronizationContext);
             navegacaoGuia.MenuRealinhamentoBordadura = true;
-            navegacaoGuia.TimerRealinhar?.Dispose();
-            navegacaoGuia.TimerRealinhar = new Timer(navegacaoGuia.TimerBordadura_Callback, null,
+            timerRealinharBordadura?.Dispose();
+            timerRealinharBordadura = new Timer(navegacaoGuia.TimerBordadura_Callback, null,
                 TempoMenuRealinhamentoMs, Timeout.Infinite);
             return Task.CompletedTask;
         }
@@ -1098,14 +1100,17 @@ namespace Solribex.Maquina.Controladores.Guide.Core.ViewModel.Principal.ModuloVe
         }
 
         /// <summary>
-        /// A GPS alarm opens the GPS alarm pop-up, created on the first one and reused; while it is
-        /// open, further alarms do not open it again.
+        /// A GPS alarm opens the GPS alarm pop-up while this screen runs, created on the first one
+        /// and reused; while it is open, further alarms do not open it again.
         /// </summary>
         private void EventoApontamentoAlarmeGps(ApontamentoAlarme apontamentoAlarme)
         {
             var alarme = (ApontamentoAlarmeVeiculoString)apontamentoAlarme.Identidade.IdentidadeAlarme.Valor;
             if (alarme is not (ApontamentoAlarmeVeiculoString.TipoDeSinalGps or ApontamentoAlarmeVeiculoString.PerdaDeSinalGps
                 or ApontamentoAlarmeVeiculoString.QuantidadeBaixasDeSatélite))
+                return;
+
+            if (!NavigationController.Paginas.Contains(this))
                 return;
 
             alarmeGpsPopUp ??= fabricaAlarmeGpsPopUp.Create();
