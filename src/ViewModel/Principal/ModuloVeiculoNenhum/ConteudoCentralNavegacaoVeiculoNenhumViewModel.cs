@@ -6,7 +6,12 @@ namespace Solribex.Maquina.Controladores.Guide.Core.ViewModel.Principal.ModuloVe
 /// <summary>
 /// The navigation screen of the no-vehicle mode; with no vehicle there is nothing to show but its owner.
 /// </summary>
-public class ConteudoCentralNavegacaoVeiculoNenhumViewModel(VeiculoNenhum veiculoNenhum) : IModeloApresentacaoConteudoPrincipal
+public class ConteudoCentralNavegacaoVeiculoNenhumViewModel : IModeloApresentacaoConteudoPrincipal
 {
-    public VeiculoNenhum VeiculoNenhum { get; } = veiculoNenhum;
+    public ConteudoCentralNavegacaoVeiculoNenhumViewModel(VeiculoNenhum veiculoNenhum)
+    {
+        VeiculoNenhum = veiculoNenhum;
+    }
+
+    public VeiculoNenhum VeiculoNenhum { get; }
 }

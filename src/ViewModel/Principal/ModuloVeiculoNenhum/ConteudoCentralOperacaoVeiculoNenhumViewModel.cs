@@ -6,7 +6,12 @@ namespace Solribex.Maquina.Controladores.Guide.Core.ViewModel.Principal.ModuloVe
 /// <summary>
 /// The operation screen of the no-vehicle mode; with no vehicle there is nothing to show but its owner.
 /// </summary>
-public class ConteudoCentralOperacaoVeiculoNenhumViewModel(VeiculoNenhum veiculoNenhum) : IModeloApresentacaoConteudoPrincipal
+public class ConteudoCentralOperacaoVeiculoNenhumViewModel : IModeloApresentacaoConteudoPrincipal
 {
-    public VeiculoNenhum VeiculoNenhum { get; } = veiculoNenhum;
+    public ConteudoCentralOperacaoVeiculoNenhumViewModel(VeiculoNenhum veiculoNenhum)
+    {
+        VeiculoNenhum = veiculoNenhum;
+    }
+
+    public VeiculoNenhum VeiculoNenhum { get; }
 }

@@ -6,7 +6,12 @@ namespace Solribex.Maquina.Controladores.Guide.Core.ViewModel.Principal.ModuloVe
 /// <summary>
 /// The report screen of the no-vehicle mode; with no vehicle there is nothing to show but its owner.
 /// </summary>
-public class ConteudoCentralRelatorioVeiculoNenhumViewModel(VeiculoNenhum veiculoNenhum) : IModeloApresentacaoConteudoPrincipal
+public class ConteudoCentralRelatorioVeiculoNenhumViewModel : IModeloApresentacaoConteudoPrincipal
 {
-    public VeiculoNenhum VeiculoNenhum { get; } = veiculoNenhum;
+    public ConteudoCentralRelatorioVeiculoNenhumViewModel(VeiculoNenhum veiculoNenhum)
+    {
+        VeiculoNenhum = veiculoNenhum;
+    }
+
+    public VeiculoNenhum VeiculoNenhum { get; }
 }
