@@ -27,20 +27,16 @@ var sessao = new SessaoDoDispositivo(new IdentidadeSessaoDoDispositivo(new Ident
     new SessaoDeTrabalho([new SessaoDeTrabalhoSecao(new Metre(3)), new SessaoDeTrabalhoSecao(new Metre(3))]));
 var navegacao = container.GetRequiredService<NavigationController>();
 
-ISeletorModeloApresentacaoVeiculo tela;
-if (args.FirstOrDefault() == "nenhum")
-{
-    var presenter = container.GetRequiredService<PresenterBase<SeletorVeiculoNenhum, SessaoDoDispositivo, Solribex.Void>>();
-    _ = navegacao.PushAsync(presenter, sessao);
-    tela = presenter.ModeloApresentacao;
-}
-else
-{
-    var presenter = container.GetRequiredService<PresenterBase<SeletorVeiculoGuia, SessaoDoDispositivo, Solribex.Void>>();
-    _ = navegacao.PushAsync(presenter, sessao);
-    tela = presenter.ModeloApresentacao;
-}
+var tela = args.FirstOrDefault() == "nenhum" ? Iniciar<SeletorVeiculoNenhum>() : Iniciar<SeletorVeiculoGuia>();
 
 Console.WriteLine($"Tela: {tela.GetType().Name}, conteúdo {tela.EnumTiposDeTelas} ({tela.ConteudoAtual.GetType().Name})");
 // The dialogs print each message as they get it; this counts them.
 Console.WriteLine($"Mensagens dos diálogos: {container.GetRequiredService<MessageDialog>().Mensagens.Count}");
+
+ISeletorModeloApresentacaoVeiculo Iniciar<TTela>()
+    where TTela : ModeloApresentacaoBase<SessaoDoDispositivo, Solribex.Void>, ISeletorModeloApresentacaoVeiculo
+{
+    var presenter = container.GetRequiredService<PresenterBase<TTela, SessaoDoDispositivo, Solribex.Void>>();
+    _ = navegacao.PushAsync(presenter, sessao);
+    return presenter.ModeloApresentacao;
+}
