@@ -29,8 +29,8 @@ namespace Solribex.Maquina.Controladores.Guide.Core.EnumTelas
     {
         /// <summary>
         /// Maps a controller kind to an application type and a controller number.
-        /// MarcadorDeCovasSimulado, PonteH, PlantioDeSementesSimulado and VeiculoGuia have no case,
-        /// so they fall through to the default and throw.
+        /// MarcadorDeCovasSimulado, PonteH and PlantioDeSementesSimulado have no case, so they fall
+        /// through to the default and throw.
         /// </summary>
         public static IdentidadeTipoControlador ObterTipoControlador(this EnumControlador controlador)
         {
@@ -51,6 +51,8 @@ namespace Solribex.Maquina.Controladores.Guide.Core.EnumTelas
                 // The cast selects the byte overload of the constructor for the zero number.
                 case EnumControlador.VeiculoNenhum:
                     return new IdentidadeTipoControlador(FabricaIdentidadeTipoAplicacao.Veiculo, (byte)0);
+                case EnumControlador.VeiculoGuia:
+                    return new IdentidadeTipoControlador(FabricaIdentidadeTipoAplicacao.Veiculo, 1);
                 case EnumControlador.PulverizacaoSimulado:
                     return new IdentidadeTipoControlador(FabricaIdentidadeTipoAplicacao.Pulverizacao, 2);
                 // Any unmapped value, including a byte cast to the enum that has no named member,

@@ -20,7 +20,11 @@ public class InicioTests
         Assert.Equal(Hospedeiro.Dispositivo, controlando.IdentidadeDispositivo);
         Assert.Equal(new IdentidadeTipoControlador(FabricaIdentidadeTipoAplicacao.Veiculo, 0), controlando.IdentidadeTipoControlador);
 
-        Assert.Throws<InvalidOperationException>(() => EnumControlador.VeiculoGuia.ObterDispositivoControlando(Hospedeiro.Dispositivo));
+        using var hospedeiro = new Hospedeiro();
+        hospedeiro.IniciarGuia();
+        Assert.Equal(hospedeiro.Modelo.Identidade, EnumControlador.VeiculoGuia.ObterDispositivoControlando(Hospedeiro.Dispositivo));
+
+        Assert.Throws<InvalidOperationException>(() => EnumControlador.PonteH.ObterDispositivoControlando(Hospedeiro.Dispositivo));
     }
 
     [Fact]
