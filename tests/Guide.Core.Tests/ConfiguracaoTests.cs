@@ -1,3 +1,4 @@
+using System.Reflection;
 using Solribex.Framework.Aplicacao.Messaging;
 using Solribex.Maquina.Cadastro.DominioCapacidade.Mensagens.ModuloVeiculo.Aplicativos;
 using Solribex.Maquina.Cadastro.DominioCapacidade.Mensagens.ModuloVeiculo.DispositivoAplicativos;
@@ -14,6 +15,8 @@ using Solribex.Maquina.Mensagens.ModuloControlador.Sensores.Dados;
 using Solribex.Mathematics.Model.Dimensions.Speed;
 using Solribex.Mathematics.Model.Geographic;
 using Solribex.Presentation.View;
+using Solribex.Presentation.View.UseCase;
+using Void = Solribex.Void;
 
 namespace Guide.Core.Tests;
 
@@ -183,5 +186,20 @@ public class ConfiguracaoTests
         dispositivo.ReportarPosicao(new StatusSensorPosicao(1, 1, 9, new Position2D(3, 3)));
         Assert.Equal(2, pagina.PositionsToDrawList.Count);
         Assert.Same(seletor, hospedeiro.Navegacao.Topo);
+        var ouvintes = (Delegate)typeof(DispositivoTrabalhando)
+            .GetField(nameof(DispositivoTrabalhando.PropertyChanged), BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(dispositivo);
+        Assert.DoesNotContain(pagina, ouvintes?.GetInvocationList().Select(d => d.Target) ?? []);
+    }
+
+    [Fact]
+    public async Task GpsInfoGoesBackWhenNoDeviceIsSelected()
+    {
+        using var hospedeiro = new Hospedeiro();
+        var aberta = hospedeiro.Navegacao.PushAsync(hospedeiro.Obter<PresenterBase<InformacaoDoGpsViewModel, Void, Void>>());
+
+        await hospedeiro.Executar(Assert.IsType<InformacaoDoGpsViewModel>(hospedeiro.Navegacao.Topo).BtnVoltar);
+        await aberta;
+
+        Assert.Empty(hospedeiro.Navegacao.Paginas);
     }
 }

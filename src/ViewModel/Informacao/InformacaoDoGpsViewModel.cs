@@ -153,10 +153,10 @@ public partial class InformacaoDoGpsViewModel: ModeloApresentacaoBase<Void, Void
     
     private async Task TaskBtnVoltar()
     {
-        // Detaches from Status, which is a different object from the one PopulateTargetData
-        // subscribed to.
-        SeletorVeiculoGuia.MonitorDispositivos.MonitorDispositivosTrabalhando.Selecionado.Status.PropertyChanged -=
-            OnStatusVehicleSelectedChanged;
+        // Detaches from the selected device, the object PopulateTargetData subscribed to.
+        if (SeletorVeiculoGuia.MonitorDispositivos.MonitorDispositivosTrabalhando.Selecionado != null)
+            SeletorVeiculoGuia.MonitorDispositivos.MonitorDispositivosTrabalhando.Selecionado.PropertyChanged -=
+                OnStatusVehicleSelectedChanged;
         // Cleared before popping so no more position data is taken once the screen is leaving.
         getPositionData = false;
         await NavigationController.PopAsync<Void>(this, Void.Value);
