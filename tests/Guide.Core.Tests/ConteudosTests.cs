@@ -103,7 +103,10 @@ public class ConteudosTests
     {
         using var hospedeiro = new Hospedeiro();
         var monitor = hospedeiro.Obter<MonitorDispositivos>();
-        monitor.ColecaoDeColecaoApontamentoAlarme.Add(new ColecaoApontamentoAlarme([Alarme(1)]));
+        var existente = new ColecaoApontamentoAlarme([Alarme(1)]);
+        var resumidaExistente = new ColecaoApontamentoAlarmeResumido([]);
+        monitor.ColecaoDeColecaoApontamentoAlarme.Add(existente);
+        monitor.ColecaoDeColecaoApontamentoAlarmeResumido.Add(resumidaExistente);
         var seletor = hospedeiro.IniciarGuia();
         var relatorio = Conteudo<ConteudoCentralRelatorioVeiculoGuiaViewModel>(seletor);
         Assert.Null(relatorio.ShapeMapKdTree);
@@ -113,8 +116,10 @@ public class ConteudosTests
         posterior.Alarmes.Add(Alarme(8));
         monitor.ColecaoDeColecaoApontamentoAlarmeResumido.Add(
             new ColecaoApontamentoAlarmeResumido([new ApontamentoAlarmeResumido(Alarme(2).Identidade)]));
-        Assert.Equal(["VelocidadeMaxima", "SaiuDaBordadura", "Bandeira"], relatorio.ListaAlarmes.Select(a => a.Item2));
-        Assert.Equal("VelocidadeAngularMaxima", Assert.Single(relatorio.ListaAlarmesResumido).Item2);
+        existente.Alarmes.Add(Alarme(3));
+        resumidaExistente.Alarmes.Add(new ApontamentoAlarmeResumido(Alarme(8).Identidade));
+        Assert.Equal(["VelocidadeMaxima", "SaiuDaBordadura", "Bandeira", "DesvioTrajetoria"], relatorio.ListaAlarmes.Select(a => a.Item2));
+        Assert.Equal(["VelocidadeAngularMaxima", "Bandeira"], relatorio.ListaAlarmesResumido.Select(a => a.Item2));
 
         hospedeiro.Modelo.Indicadores = new IndicadoresVeiculo(new Second(3600), new Second(1800));
         Assert.Equal([("Trabalhando", 1f), ("Translado", 0.5f), ("Parado", 0f)],

@@ -77,9 +77,8 @@ public class ConteudoCentralRelatorioVeiculoGuiaViewModel : IModeloApresentacaoC
 
         this.ListaAlarmes = new ObservableCollection<Tuple<string, string>>();
 
-        // Collections present at construction are listed here but are not subscribed to, so alarms
-        // added later to one of these existing inner collections do not reach ListaAlarmes; only
-        // collections added afterwards get an inner handler.
+        // The alarms of collections present at construction are listed here; the collections
+        // themselves are watched below, like those added afterwards.
         foreach (var colAlarmes in colecaoAlarmes)
         {
             var codigoAlarme = GetNameOfAlarme(colAlarmes);
@@ -88,13 +87,20 @@ public class ConteudoCentralRelatorioVeiculoGuiaViewModel : IModeloApresentacaoC
 
         this.ListaAlarmesResumido = new ObservableCollection<Tuple<string, string>>();
 
-        // Same as above for the summarised alarms: pre-existing inner collections are read once
-        // and never watched.
+        // Same as above for the summarised alarms.
         foreach (var colAlarme in colecaoResumidaAlarmes)
         {
             var codigoAlarme = GetNameOfAlarme(colAlarme);
             this.ListaAlarmesResumido.Add(new(colAlarme.Identidade.DataHora.ToString(), codigoAlarme.ToString()));
         }
+
+        // Alarms added later to a collection present at construction reach the lists through the
+        // same inner handlers as those of collections added afterwards.
+        foreach (var colecao in this.ConfiguracaoVeiculo.MonitorDispositivos.ColecaoDeColecaoApontamentoAlarme)
+            colecao.Alarmes.CollectionChanged += AlarmesCollectionChanged;
+
+        foreach (var colecao in this.ConfiguracaoVeiculo.MonitorDispositivos.ColecaoDeColecaoApontamentoAlarmeResumido)
+            colecao.Alarmes.CollectionChanged += AlarmesResumidoCollectionChanged;
 
         // Subscribing after the initial fill keeps a collection added meanwhile from being listed
         // twice, though one added between the snapshot and this line would be missed.
@@ -601,8 +607,8 @@ public class ConteudoCentralRelatorioVeiculoGuiaViewModel : IModeloApresentacaoC
     }
 
     /// <summary>
-    /// Reached only for inner collections subscribed in ColecaoAlarmesCollectionChanged; only
-    /// additions are reflected in the list.
+    /// Reached for the inner collections subscribed in the constructor and in
+    /// ColecaoAlarmesCollectionChanged; only additions are reflected in the list.
     /// </summary>
     private void AlarmesCollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
     {
@@ -620,8 +626,8 @@ public class ConteudoCentralRelatorioVeiculoGuiaViewModel : IModeloApresentacaoC
     }
 
     /// <summary>
-    /// Reached only for inner summarised collections subscribed after construction; only additions
-    /// are reflected.
+    /// Reached for the inner summarised collections subscribed in the constructor and afterwards;
+    /// only additions are reflected.
     /// </summary>
     private void AlarmesResumidoCollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
     {
