@@ -136,13 +136,13 @@ namespace Solribex.Maquina.Controladores.Guide.Core.ViewModel.Principal.ModuloVe
         /// </summary>
         public void ExibirDadosNodoGps()
         {
-            velocidadeGps = ConfiguracaoVeiculo.MonitorDispositivos.MonitorDispositivosTrabalhando.Selecionado?.Status.StatusSensorPosicao.Velocidade.ToString() ?? String.Empty;
+            VelocidadeGps = ConfiguracaoVeiculo.MonitorDispositivos.MonitorDispositivosTrabalhando.Selecionado?.Status.StatusSensorPosicao.Velocidade.ToString() ?? String.Empty;
 
             // Invariant culture keeps the decimal point fixed whatever the device language, so a
             // PDop of 1.5 shows as "1.5" and never "1,5".
-            precisaoGps = ConfiguracaoVeiculo.MonitorDispositivos.MonitorDispositivosTrabalhando.Selecionado?.Status.StatusSensorPosicao.PDop.ToString(CultureInfo.InvariantCulture) ?? String.Empty;
+            PrecisaoGps = ConfiguracaoVeiculo.MonitorDispositivos.MonitorDispositivosTrabalhando.Selecionado?.Status.StatusSensorPosicao.PDop.ToString(CultureInfo.InvariantCulture) ?? String.Empty;
 
-            quantidadeSatelitesGps = ConfiguracaoVeiculo.MonitorDispositivos.MonitorDispositivosTrabalhando.Selecionado?.Status.StatusSensorPosicao.NumSatelites.ToString(CultureInfo.InvariantCulture) ?? String.Empty;
+            QuantidadeSatelitesGps = ConfiguracaoVeiculo.MonitorDispositivos.MonitorDispositivosTrabalhando.Selecionado?.Status.StatusSensorPosicao.NumSatelites.ToString(CultureInfo.InvariantCulture) ?? String.Empty;
         }
 
         private async Task TaskInformacaoDoGps()
