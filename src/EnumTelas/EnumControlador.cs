@@ -48,9 +48,8 @@ namespace Solribex.Maquina.Controladores.Guide.Core.EnumTelas
                     return new IdentidadeTipoControlador(FabricaIdentidadeTipoAplicacao.Teste, 1);
                 case EnumControlador.FertilSimulado:
                     return new IdentidadeTipoControlador(FabricaIdentidadeTipoAplicacao.Fertil, 5);
-                // The cast selects the byte overload of the constructor for the zero number.
                 case EnumControlador.VeiculoNenhum:
-                    return new IdentidadeTipoControlador(FabricaIdentidadeTipoAplicacao.Veiculo, (byte)0);
+                    return new IdentidadeTipoControlador(FabricaIdentidadeTipoAplicacao.Veiculo, 0);
                 case EnumControlador.VeiculoGuia:
                     return new IdentidadeTipoControlador(FabricaIdentidadeTipoAplicacao.Veiculo, 1);
                 case EnumControlador.PulverizacaoSimulado:
