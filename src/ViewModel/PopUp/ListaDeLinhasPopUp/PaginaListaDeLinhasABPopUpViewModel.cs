@@ -26,8 +26,8 @@ public class PaginaListaDeLinhasABPopUpViewModel : ModeloApresentacaoBase<Void, 
         ModeloAplicacaoControladorVeiculoGuia = modeloAplicacaoControladorVeiculoGuia;
         // Detach before attaching so a repeated subscription on the same instance cannot fire the
         // handler twice.
-        ModeloAplicacaoControladorVeiculoGuia.LinhasAbGuardadas.CollectionChanged -= OnLinhasAguardadasCollectionChanged;
-        ModeloAplicacaoControladorVeiculoGuia.LinhasAbGuardadas.CollectionChanged += OnLinhasAguardadasCollectionChanged;
+        ModeloAplicacaoControladorVeiculoGuia.LinhasAbGuardadas.CollectionChanged -= OnLinhasAbGuardadasCollectionChanged;
+        ModeloAplicacaoControladorVeiculoGuia.LinhasAbGuardadas.CollectionChanged += OnLinhasAbGuardadasCollectionChanged;
         // Snapshot taken after subscribing; later changes arrive only through the Add and Reset
         // cases of the handler.
         TipoDeLinhasAB = new ObservableCollection<string>(ModeloAplicacaoControladorVeiculoGuia
@@ -90,7 +90,7 @@ public class PaginaListaDeLinhasABPopUpViewModel : ModeloApresentacaoBase<Void, 
     /// Only Add and Reset are mirrored; Remove, Replace and Move from the source leave the
     /// displayed list unchanged.
     /// </summary>
-    private void OnLinhasAguardadasCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+    private void OnLinhasAbGuardadasCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
     {
         switch (e.Action)
         {
