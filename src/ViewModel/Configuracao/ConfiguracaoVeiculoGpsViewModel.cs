@@ -34,7 +34,7 @@ public class ConfiguracaoVeiculoGpsViewModel : ModeloApresentacaoBase<Void, Void
     private readonly SynchronizedCommand comandoBtnVoltar;
 
     private readonly SerialPortFactory serialPortFactory;
-    private readonly SynchronizationContext synchronizatonContext;
+    private readonly SynchronizationContext synchronizationContext;
 
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     private TipoSensorPosicao tipoAntenaSelecionado;
@@ -55,7 +55,7 @@ public class ConfiguracaoVeiculoGpsViewModel : ModeloApresentacaoBase<Void, Void
         SerialPortFactory serialPortFactory,
         Bus bus,
         MessageDialog messageDialog,
-        SynchronizationContext synchronizatonContext,
+        SynchronizationContext synchronizationContext,
         NavigationController navigationController,
         ModeloAplicacaoControladorVeiculoGuia modeloAplicacaoControladorVeiculo) : base(
             bus,
@@ -68,7 +68,7 @@ public class ConfiguracaoVeiculoGpsViewModel : ModeloApresentacaoBase<Void, Void
         comandoBtnVoltar = new SynchronizedCommand(TaskBtnVoltar, SynchronizationBehavior.Ignore, true);
 
         this.serialPortFactory = serialPortFactory;
-        this.synchronizatonContext = synchronizatonContext;
+        this.synchronizationContext = synchronizationContext;
 
         ModeloAplicacaoControladorVeiculo = modeloAplicacaoControladorVeiculo;
 
@@ -226,7 +226,7 @@ public class ConfiguracaoVeiculoGpsViewModel : ModeloApresentacaoBase<Void, Void
         // The names are gathered on the calling thread. The bound collection is then filled
         // through the synchronization context, because the UI expects an ObservableCollection to
         // change on its own thread.
-        synchronizatonContext.Post(SendOrPostCallback, portaNome);
+        synchronizationContext.Post(SendOrPostCallback, portaNome);
     }
 
     /// <summary>
@@ -319,8 +319,6 @@ public class ConfiguracaoVeiculoGpsViewModel : ModeloApresentacaoBase<Void, Void
                 DispositivoAplicativo)
             .WithSync();
 
-        var cancellationtoken = new CancellationToken();
-        
         await ModeloAplicacaoControladorVeiculo.FinalizarControlador();
         // If the controller has not cleared within about two seconds, the app is closed instead of
         // restarted.
@@ -337,13 +335,13 @@ public class ConfiguracaoVeiculoGpsViewModel : ModeloApresentacaoBase<Void, Void
                     ParametroNomeDaPortaSerial,
                     BaundrateSelecionado,
                     true,
-                    TipoAntenaSelecionado),cancellationtoken).WithSync();
+                    TipoAntenaSelecionado)).WithSync();
         
             if (avisoSimuladorIni != AvisosComponenteSimulado.SucessoPedidoComandoAlterar)
                 await MessageDialog.ShowAsync(avisoSimuladorIni.ToString(), "Erro ao Inicializar a porta Serial")
                     .WithSync();
         
-            await Task.Delay(500, cancellationtoken).WithSync();
+            await Task.Delay(500).WithSync();
             
             await ModeloAplicacaoControladorVeiculo.InicializarControlador();
         }
