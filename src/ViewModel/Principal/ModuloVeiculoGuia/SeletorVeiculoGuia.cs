@@ -133,7 +133,7 @@ namespace Solribex.Maquina.Controladores.Guide.Core.ViewModel.Principal.ModuloVe
             CicloDeVidaGerenciamentoTrabalho lifecycleGerenciamentoTrabalho,
             ModeloAplicacaoControladorVeiculoGuia modeloAplicacaoControladorVeiculoGuia,
             Factory<PresenterBase<PaginaListaDeLinhasABPopUpViewModel, Void, Void>>
-                fabricaPaginaListaDeLinhasCurvaPopUp,
+                fabricaPaginaListaDeLinhasABPopUp,
             Factory<PresenterBase<AlarmeGpsPopUpViewModel, Void, Void>>
                 fabricaAlarmeGpsPopUp,
             Factory<PresenterBase<ConfiguracaoVeiculoGpsViewModel, Void, Void>>
@@ -155,11 +155,11 @@ namespace Solribex.Maquina.Controladores.Guide.Core.ViewModel.Principal.ModuloVe
             Factory<PresenterBase<ModeloApresentacaoConfiguracaoSecao, IdentidadeDispositivoControlando, Void>>
                 fabricaConfiguracaoSecaoVeiculo,
             Factory<PresenterBase<ModeloApresentacaoConfiguracaoGps, IdentidadeDispositivoControlando, Void>>
-                fabricaGpsoVeiculo,
+                fabricaGpsVeiculo,
             Factory<AvisoSistema.AvisoSistemaPresenter> fabricaAvisoSistemaPresenter)
             : base(bus, messageDialog,
                 synchronizationContext, navigationController, modeloAplicacaoControladorVeiculoGuia,
-                fabricaConfiguracaoVeiculo, fabricaGpsoVeiculo,
+                fabricaConfiguracaoVeiculo, fabricaGpsVeiculo,
                 fabricaConfiguracaoBarraDeLuzVeiculo, fabricaConfiguracaoImplementoVeiculo,
                 fabricaConfiguracaoSecaoVeiculo, fabricaDeslocamentoAntenaVeiculo
             )
@@ -170,9 +170,7 @@ namespace Solribex.Maquina.Controladores.Guide.Core.ViewModel.Principal.ModuloVe
             this.messageDialog = messageDialog;
             this.fabricaAvisoSistemaPresenter = fabricaAvisoSistemaPresenter;
 
-            // The constructor parameter carries the curve name but is stored as the AB line list
-            // pop-up factory.
-            fabricaPaginaListaDeLinhasABPopUp = fabricaPaginaListaDeLinhasCurvaPopUp;
+            this.fabricaPaginaListaDeLinhasABPopUp = fabricaPaginaListaDeLinhasABPopUp;
             this.fabricaAlarmeGpsPopUp = fabricaAlarmeGpsPopUp;
 
             this.lifecycleGerenciamentoTrabalho = lifecycleGerenciamentoTrabalho;
