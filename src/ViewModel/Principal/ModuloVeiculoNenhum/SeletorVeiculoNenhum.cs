@@ -36,7 +36,7 @@ public class SeletorVeiculoNenhum : VeiculoNenhum, ISeletorModeloApresentacaoVei
     private readonly ConteudoCentralOperacaoVeiculoNenhumViewModel operacaoNenhum;
     private readonly ConteudoCentralRelatorioVeiculoNenhumViewModel relatorioNenhum;
     private readonly MessageDialog messageDialog;
-    private IModeloApresentacaoConteudoPrincipal _ConteudoPrincipal;
+    private IModeloApresentacaoConteudoPrincipal _ConteudoAtual;
     private ICommand _ExibirTrabalho;
     private ICommand _Sair;
     private EnumTiposDeTelas _EnumTiposDeTelas;
@@ -49,7 +49,7 @@ public class SeletorVeiculoNenhum : VeiculoNenhum, ISeletorModeloApresentacaoVei
     private ICommand _BotaoOcultarExibirBandeira;
     private ICommand _BotaoCorteManual;
     private ICommand _BotaoManobra;
-    private ICommand _BotaoImportarLinha;
+    private ICommand _BotaoImportarLinhas;
     private ICommand _BotaoImportarBordadura;
 
     public SeletorVeiculoNenhum(Bus bus, MessageDialog messageDialog, SynchronizationContext synchronizationContext, NavigationController navigationController, ModeloAplicacaoControladorVeiculoNenhum modeloAplicacaoControladorVeiculoNenhum, Factory<PresenterBase<InformacaoDoGpsViewModel, Void, Void>> fabricaInformacaoDoGps, Factory<PresenterBase<InformacaoDoSistemaViewModel, Void, Void>> fabricaInformacaoDoSistema) : base(bus, messageDialog, synchronizationContext, navigationController, modeloAplicacaoControladorVeiculoNenhum)
@@ -81,12 +81,12 @@ public class SeletorVeiculoNenhum : VeiculoNenhum, ISeletorModeloApresentacaoVei
 
     public IModeloApresentacaoConteudoPrincipal ConteudoAtual
     {
-        get => _ConteudoPrincipal;
+        get => _ConteudoAtual;
         set
         {
             // Assigning the panel that is already shown raises no change notification.
-            if (Equals(_ConteudoPrincipal, value)) return;
-            _ConteudoPrincipal = value;
+            if (Equals(_ConteudoAtual, value)) return;
+            _ConteudoAtual = value;
             OnPropertyChanged(nameof(ConteudoAtual));
         }
     }
@@ -136,7 +136,7 @@ public class SeletorVeiculoNenhum : VeiculoNenhum, ISeletorModeloApresentacaoVei
     public ICommand BotaoOcultarExibirBandeira { get => _BotaoOcultarExibirBandeira; set { if (Equals(_BotaoOcultarExibirBandeira, value)) return; _BotaoOcultarExibirBandeira = value; OnPropertyChanged(nameof(BotaoOcultarExibirBandeira)); } }
     public ICommand BotaoCorteManual { get => _BotaoCorteManual; set { if (Equals(_BotaoCorteManual, value)) return; _BotaoCorteManual = value; OnPropertyChanged(nameof(BotaoCorteManual)); } }
     public ICommand BotaoManobra { get => _BotaoManobra; set { if (Equals(_BotaoManobra, value)) return; _BotaoManobra = value; OnPropertyChanged(nameof(BotaoManobra)); } }
-    public ICommand BotaoImportarLinhas { get => _BotaoImportarLinha; set { if (Equals(_BotaoImportarLinha, value)) return; _BotaoImportarLinha = value; OnPropertyChanged(nameof(BotaoImportarLinhas)); } }
+    public ICommand BotaoImportarLinhas { get => _BotaoImportarLinhas; set { if (Equals(_BotaoImportarLinhas, value)) return; _BotaoImportarLinhas = value; OnPropertyChanged(nameof(BotaoImportarLinhas)); } }
     public ICommand BotaoImportarBordadura { get => _BotaoImportarBordadura; set { if (Equals(_BotaoImportarBordadura, value)) return; _BotaoImportarBordadura = value; OnPropertyChanged(nameof(BotaoImportarBordadura)); } }
 
     public async Task<bool> InicializarSetupArquivoVeiculo(SessaoDoDispositivo sessaoDoDispositivo)
@@ -185,7 +185,7 @@ public class SeletorVeiculoNenhum : VeiculoNenhum, ISeletorModeloApresentacaoVei
         // When the record is found, each parameter it leaves null falls back to the default port,
         // 115200 baud or RTK antenna. For example, a stored port with no baud rate gives that port
         // at 115200.
-        if (consultaDispAplicativo.TryGetValue(out var dispositivoAplicativo, out var @if))
+        if (consultaDispAplicativo.TryGetValue(out var dispositivoAplicativo, out _))
         {
             avisosComponenteSimulado = await Bus.Send(new AlterarSensorPosicaoPrecisoSerial(sessaoDoDispositivo.Identidade.IdentidadeDispositivo, true,
                 dispositivoAplicativo.Parametros.Porta ?? "dev/ttyHSL1", dispositivoAplicativo.Parametros.Baudrate ?? 115200u, true, dispositivoAplicativo.Parametros.TipoAntena ?? TipoSensorPosicao.AntenaRTK));
