@@ -79,9 +79,9 @@ namespace Solribex.Maquina.Controladores.Guide.Core.ViewModel.Principal.ModuloVe
             // All four handlers share one event and run in the order they are added here. Each
             // filters by property name, and three of them react to the same Sensores change.
             ModeloAplicacaoControladorVeiculoGuia.PropertyChanged += ModeloAplicacaoControladorVeiculoGuiaPropertyChanged;
-            ModeloAplicacaoControladorVeiculoGuia.PropertyChanged += ModoAplicacaoControladorVeiculoGuiaAnguloPropertyChanged;
-            ModeloAplicacaoControladorVeiculoGuia.PropertyChanged += ModoAplicacaoControladorVeiculoGuiaRendimentoPropertyChanged;
-            ModeloAplicacaoControladorVeiculoGuia.PropertyChanged += ModoAplicacaoControladorVeiculoGuiaAreaTrabalhadaPropertyChanged;
+            ModeloAplicacaoControladorVeiculoGuia.PropertyChanged += ModeloAplicacaoControladorVeiculoGuiaAnguloPropertyChanged;
+            ModeloAplicacaoControladorVeiculoGuia.PropertyChanged += ModeloAplicacaoControladorVeiculoGuiaRendimentoPropertyChanged;
+            ModeloAplicacaoControladorVeiculoGuia.PropertyChanged += ModeloAplicacaoControladorVeiculoGuiaAreaTrabalhadaPropertyChanged;
 
             // Both compass commands are built once here. Their setters still allow a replacement,
             // which notifies the view.
@@ -126,7 +126,7 @@ namespace Solribex.Maquina.Controladores.Guide.Core.ViewModel.Principal.ModuloVe
         public ObservableCollection<ColecaoTelemetriaIntermitenteResumida> ColecaoDeColecaoTelemetriaIntermitenteResumida { get; }
         
         public ObservableCollection<ColecaoTelemetriaContinuaResumida> ColecaoDeColecaoTelemetriaContinuaResumida { get; }
-                public ConfiguracaoVeiculo ConfiguracaoVeiculo {
+        public ConfiguracaoVeiculo ConfiguracaoVeiculo {
             get => field;
             set {
                 if (Equals(field, value)) return;
@@ -406,9 +406,9 @@ namespace Solribex.Maquina.Controladores.Guide.Core.ViewModel.Principal.ModuloVe
                 // whatever legend they already had.
                 case NotifyCollectionChangedAction.Add:
                 {
-                    foreach (ColecaoTelemetriaContinua items in e.NewItems)
+                    foreach (ColecaoTelemetriaContinua colecao in e.NewItems)
                     {
-                        items.Legenda = legendaTelemetriaContinua;
+                        colecao.Legenda = legendaTelemetriaContinua;
                     }
 
                     break;
@@ -425,9 +425,9 @@ namespace Solribex.Maquina.Controladores.Guide.Core.ViewModel.Principal.ModuloVe
             {
                 case NotifyCollectionChangedAction.Add:
                 {
-                    foreach (ColecaoTelemetriaContinuaResumida items in e.NewItems)
+                    foreach (ColecaoTelemetriaContinuaResumida colecao in e.NewItems)
                     {
-                        items.Legenda = legendaTelemetriaContinuaResumida;
+                        colecao.Legenda = legendaTelemetriaContinuaResumida;
                     }
 
                     break;
@@ -435,7 +435,7 @@ namespace Solribex.Maquina.Controladores.Guide.Core.ViewModel.Principal.ModuloVe
             }
         }
         
-        private void ModoAplicacaoControladorVeiculoGuiaAnguloPropertyChanged(object? sender, PropertyChangedEventArgs e)
+        private void ModeloAplicacaoControladorVeiculoGuiaAnguloPropertyChanged(object? sender, PropertyChangedEventArgs e)
         {
             if (ModeloAplicacaoControladorVeiculoGuia.Controlador is null)
                 return;
@@ -450,7 +450,7 @@ namespace Solribex.Maquina.Controladores.Guide.Core.ViewModel.Principal.ModuloVe
             AnguloBussolaLabel = modeloAplicacao.TiroRetoAngle;
         }
         
-        private void ModoAplicacaoControladorVeiculoGuiaAreaTrabalhadaPropertyChanged(object? sender, PropertyChangedEventArgs e)
+        private void ModeloAplicacaoControladorVeiculoGuiaAreaTrabalhadaPropertyChanged(object? sender, PropertyChangedEventArgs e)
         {
             if (ModeloAplicacaoControladorVeiculoGuia.Controlador is null)
                 return;
@@ -464,7 +464,7 @@ namespace Solribex.Maquina.Controladores.Guide.Core.ViewModel.Principal.ModuloVe
             AreaTrabalhadaVeiculoGuia = modeloAplicacao.Sensores.AreaTrabalhada.ToString();
         }
         
-        private void ModoAplicacaoControladorVeiculoGuiaRendimentoPropertyChanged(object? sender, PropertyChangedEventArgs e)
+        private void ModeloAplicacaoControladorVeiculoGuiaRendimentoPropertyChanged(object? sender, PropertyChangedEventArgs e)
         {
             if (ModeloAplicacaoControladorVeiculoGuia.Controlador is null)
                 return;
