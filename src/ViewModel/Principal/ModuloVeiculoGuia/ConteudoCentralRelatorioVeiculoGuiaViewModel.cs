@@ -67,31 +67,29 @@ public class ConteudoCentralRelatorioVeiculoGuiaViewModel : IModeloApresentacaoC
 
         var colecaoResumidaAlarmes =
             this.ConfiguracaoVeiculo.MonitorDispositivos.ColecaoDeColecaoApontamentoAlarmeResumido
-                .Select(x => x.Alarmes
-                    .Select(y => y)).Flatten().ToArray();
+                .Select(x => x.Alarmes).Flatten().ToArray();
 
         var colecaoAlarmes =
             this.ConfiguracaoVeiculo.MonitorDispositivos.ColecaoDeColecaoApontamentoAlarme
-                .Select(x => x.Alarmes
-                    .Select(y => y)).Flatten().ToArray();
+                .Select(x => x.Alarmes).Flatten().ToArray();
 
         this.ListaAlarmes = new ObservableCollection<Tuple<string, string>>();
 
         // The alarms of collections present at construction are listed here; the collections
         // themselves are watched below, like those added afterwards.
-        foreach (var colAlarmes in colecaoAlarmes)
+        foreach (var alarme in colecaoAlarmes)
         {
-            var codigoAlarme = GetNameOfAlarme(colAlarmes);
-            this.ListaAlarmes.Add(new(colAlarmes.Identidade.DataHora.ToString(), codigoAlarme.ToString()));
+            var codigoAlarme = GetNameOfAlarme(alarme);
+            this.ListaAlarmes.Add(new(alarme.Identidade.DataHora.ToString(), codigoAlarme.ToString()));
         }
 
         this.ListaAlarmesResumido = new ObservableCollection<Tuple<string, string>>();
 
         // Same as above for the summarised alarms.
-        foreach (var colAlarme in colecaoResumidaAlarmes)
+        foreach (var alarme in colecaoResumidaAlarmes)
         {
-            var codigoAlarme = GetNameOfAlarme(colAlarme);
-            this.ListaAlarmesResumido.Add(new(colAlarme.Identidade.DataHora.ToString(), codigoAlarme.ToString()));
+            var codigoAlarme = GetNameOfAlarme(alarme);
+            this.ListaAlarmesResumido.Add(new(alarme.Identidade.DataHora.ToString(), codigoAlarme.ToString()));
         }
 
         // Alarms added later to a collection present at construction reach the lists through the
