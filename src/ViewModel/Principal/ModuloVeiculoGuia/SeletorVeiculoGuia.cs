@@ -1127,6 +1127,7 @@ namespace Solribex.Maquina.Controladores.Guide.Core.ViewModel.Principal.ModuloVe
         {
             await ReiniciarControlador();
         }
+
+        #endregion
     }
 }
-#endregion
