@@ -186,7 +186,7 @@ public class ConfiguracaoVeiculoGpsViewModel : ModeloApresentacaoBase<Void, Void
         // The port list is read only once. The view model is registered as a singleton, so the
         // screen keeps the ports it found on its first run.
         if (PortasSeriaisDetectadas.Count == 0)
-            BuscarPortaSeriais();
+            BuscarPortasSeriais();
 
         // Settings are loaded only when nothing has been loaded yet, so returning to the screen
         // keeps any edits that were not saved.
@@ -217,7 +217,7 @@ public class ConfiguracaoVeiculoGpsViewModel : ModeloApresentacaoBase<Void, Void
         await NavigationController.PopAsync(this).WithSync();
     }
 
-    private void BuscarPortaSeriais()
+    private void BuscarPortasSeriais()
     {
         List<string> portaNome = new ();
 
@@ -226,18 +226,18 @@ public class ConfiguracaoVeiculoGpsViewModel : ModeloApresentacaoBase<Void, Void
         // The names are gathered on the calling thread. The bound collection is then filled
         // through the synchronization context, because the UI expects an ObservableCollection to
         // change on its own thread.
-        synchronizationContext.Post(SendOrPostCallback, portaNome);
+        synchronizationContext.Post(PreencherPortasSeriaisDetectadas, portaNome);
     }
 
     /// <summary>
     /// This is async void because it runs as a SendOrPostCallback. An exception thrown here goes to
     /// the synchronization context and cannot be seen by OnRunStarting.
     /// </summary>
-    private async void SendOrPostCallback(object x)
+    private async void PreencherPortasSeriaisDetectadas(object nomesDasPortas)
     {
         PortasSeriaisDetectadas.Clear();
 
-        var listaDeNomePortasSeriais = (List<string>)x;
+        var listaDeNomePortasSeriais = (List<string>)nomesDasPortas;
 
         foreach (var nomeDaPorta in listaDeNomePortasSeriais)
         {
